@@ -198,7 +198,7 @@ namespace NorreNo
         /// handler may update controls directly.
         /// </summary>
         private System.Windows.Forms.Timer refreshTimer;
-        public Label activeCamera;
+        public System.Windows.Forms.Label activeCamera;
         private DevExpress.XtraBars.Docking2010.Views.Tabbed.DocumentGroup documentGroup;
         private DotSpatial.Controls.Legend mapLegend;
         private AppManager appManager;
