@@ -356,11 +356,11 @@ namespace NorreNo
                             photoCart = createP2CTable(p2cDir);
                             // Row 0 of the position table gives the starting position. Math.Round
                             // uses banker's rounding, so 2.5 shows as 2 and 3.5 as 4.
-                            this.eastingsTxt.Text = Convert.ToString(Math.Round(Convert.ToDouble(photoCart.Rows[0]["photoX"])));
-                            this.northingsTxt.Text = Convert.ToString(Math.Round(Convert.ToDouble(photoCart.Rows[0]["photoY"])));
-                            this.elevationTxt.Text = Convert.ToString(Math.Round(Convert.ToDouble(photoCart.Rows[0]["photoZ"])));
-                            this.chainageTxt.Text = Convert.ToString(Math.Round(Convert.ToDouble(photoCart.Rows[0]["Chainage"])));
-                            this.sectionName.Text = Convert.ToString(photoCart.Rows[0]["Section"]);
+                            this.eastingsTxt.Text = Convert.ToString(Math.Round(Convert.ToDouble(photoCart.Rows[0]["Easting"])));
+                            this.northingsTxt.Text = Convert.ToString(Math.Round(Convert.ToDouble(photoCart.Rows[0]["Northing"])));
+                            this.elevationTxt.Text = Convert.ToString(Math.Round(Convert.ToDouble(photoCart.Rows[0]["Chainage"])));
+                            this.chainageTxt.Text = Convert.ToString(Math.Round(Convert.ToDouble(photoCart.Rows[0]["Section"])));
+                            this.sectionName.Text = Convert.ToString(photoCart.Rows[0]["Name"]);
                         }
                         if (i == 1)
                         {
@@ -438,8 +438,8 @@ namespace NorreNo
                         gpsPoint.LegendText = "GPS Location";
                         // The map starts at the same first-row position shown in the text boxes,
                         // and it is stored in currentX and currentY for the view extents below.
-                        double xx = Convert.ToDouble(photoCart.Rows[0]["photoX"]);
-                        double yy = Convert.ToDouble(photoCart.Rows[0]["photoY"]);
+                        double xx = Convert.ToDouble(photoCart.Rows[0]["Easting"]);
+                        double yy = Convert.ToDouble(photoCart.Rows[0]["Northing"]);
                         currentX = xx;
                         currentY = yy;
                         currentCoordinate = new Coordinate(xx, yy);

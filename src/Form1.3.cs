@@ -19,7 +19,7 @@ namespace NorreNo
             foreach (String files in otherSurveyData)
             {
                 string s = files;
-                if (s == "Ground Penetrating Radar")
+                if (s == "GPS")
                 {
                     dateMaskBox.Enabled = true;
                     gprdt = createGPRTable(dir + "\\FO_Files\\" + surveyFileName + "\\grr.json");

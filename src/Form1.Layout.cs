@@ -120,7 +120,7 @@ namespace NorreNo
             position.BringToFront();
 
             // Playback: disabled until a session loads.
-            hScrollBar1 = new DevExpress.XtraEditors.HScrollBar { Dock = DockStyle.Top };
+            hScrollBar1 = new DevExpress.XtraEditors.HScrollBar { Dock = DockStyle.Top, LargeChange = 1 };
             hScrollBar1.Scroll += OnSliderScroll;
             hScrollBar1.ValueChanged += OnSliderValueChanged;
             calibrateButton = new SimpleButton { Text = "Play" };
