@@ -354,8 +354,8 @@ namespace NorreNo
             // The map is centred only once features exist.
             if (shapeFeatures != null)
             {
-                double eas = Convert.ToDouble(this.photoCart.Rows[value]["Easting"]);
-                double nor = Convert.ToDouble(this.photoCart.Rows[value]["Northing"]);
+                double eas = Convert.ToDouble(this.photoCart.Rows[hScrollBar1.Value]["Easting"]);
+                double nor = Convert.ToDouble(this.photoCart.Rows[hScrollBar1.Value]["Northing"]);
 
                 Coordinate cPlot = new Coordinate(eas, nor);
 

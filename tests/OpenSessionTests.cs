@@ -20,11 +20,10 @@ namespace NorreNo.Tests
         public static void Open(Form1 form, string path)
         {
             Ui.ChooseFile(path, "Open");
-            Ui.All<Button>(form).First(b => b.Text == "Open").PerformClick();
-            Application.DoEvents();
+            Ui.Click(form, "Open");
         }
 
-        static string TextSession(Session session, params string[] lines)
+        internal static string TextSession(Session session, params string[] lines)
         {
             return session.Write("session.geoV", lines);
         }

@@ -30,6 +30,24 @@ namespace NorreNo.Tests
             return form;
         }
 
+        public static void Click(Control parent, string text)
+        {
+            All<Button>(parent).First(b => b.Text == text).PerformClick();
+            Application.DoEvents();
+        }
+
+        /// <summary>Lets the window run until the condition holds, for five seconds at most.</summary>
+        public static bool WaitFor(Func<bool> condition)
+        {
+            DateTime end = DateTime.Now.AddSeconds(5);
+            while (!condition() && DateTime.Now < end)
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+            return condition();
+        }
+
         /// <summary>
         /// Answers the next dialog that opens: once it shows, act runs on it.
         /// </summary>
