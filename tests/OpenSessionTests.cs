@@ -40,7 +40,7 @@ namespace NorreNo.Tests
                 Assert.AreEqual("6", Ui.Field<TextBox>(form, "frameTextBox").Text);
                 Assert.AreEqual("1", form.currentFrameNo.Text);
                 Assert.AreEqual(5, form.hScrollBar1.Maximum);
-                Assert.AreEqual(41, Ui.Field<PictureEdit>(form, "previewImage").Image.Width);
+                Assert.AreEqual(401, Ui.Field<PictureEdit>(form, "previewImage").Image.Width);
                 Assert.AreEqual(new[] { "400000", "300000", "10", "1", "Section 0" },
                     new[] { form.eastingsTxt, form.northingsTxt, form.elevationTxt, form.chainageTxt, form.sectionName }.Select(t => t.Text));
                 Assert.AreEqual("gps.txt", Ui.Field<BarStaticItem>(form, "positionItem").Caption);

@@ -42,8 +42,8 @@ namespace NorreNo.Tests
                 Assert.IsTrue(Ui.WaitFor(() => form.hScrollBar1.Value == 1));
                 Ui.Click(form, "Stop");
 
-                Assert.AreEqual(42, FrameWidth(form, "previewImage"));
-                Assert.AreEqual(42, FrameWidth(form, "thumbnailImage"));
+                Assert.AreEqual(402, FrameWidth(form, "previewImage"));
+                Assert.AreEqual(402, FrameWidth(form, "thumbnailImage"));
                 Assert.AreEqual(new[] { "400100", "300050", "12", "26", "Section 1" }, Boxes(form));
                 Assert.AreEqual(new[] { 400100.0, 300050 }, MapCentre(form));
                 Assert.IsFalse(Ui.WaitFor(() => form.hScrollBar1.Value != 1));
@@ -58,14 +58,14 @@ namespace NorreNo.Tests
                 form.hScrollBar1.Value = 3;
                 Ui.Click(form, "Reverse");
                 Assert.IsTrue(Ui.WaitFor(() => form.hScrollBar1.Value == 2));
-                Assert.AreEqual(43, FrameWidth(form, "previewImage"));
+                Assert.AreEqual(403, FrameWidth(form, "previewImage"));
                 Assert.AreEqual(new[] { "400200", "300100", "14", "51", "Section 2" }, Boxes(form));
                 Assert.AreEqual(new[] { 400200.0, 300100 }, MapCentre(form));
 
                 // The next step would reach the slider's minimum, so frame 2 is shown again.
                 Assert.IsTrue(Ui.WaitFor(() => form.hScrollBar1.Value == 1));
                 Assert.IsFalse(Ui.WaitFor(() => form.hScrollBar1.Value != 1));
-                Assert.AreEqual(42, FrameWidth(form, "previewImage"));
+                Assert.AreEqual(402, FrameWidth(form, "previewImage"));
                 Ui.Click(form, "Stop");
             }
         }
@@ -94,8 +94,8 @@ namespace NorreNo.Tests
                 form.hScrollBar1.Value = 4;
                 Ui.Click(form, "Show Frame");
 
-                Assert.AreEqual(45, FrameWidth(form, "previewImage"));
-                Assert.AreEqual(45, FrameWidth(form, "thumbnailImage"));
+                Assert.AreEqual(405, FrameWidth(form, "previewImage"));
+                Assert.AreEqual(405, FrameWidth(form, "thumbnailImage"));
                 Assert.AreEqual(4, imageReader.currentImage);
             }
         }

@@ -28,10 +28,10 @@ namespace NorreNo.Tests
                 .Select(i => string.Join("\t", 400000 + 100 * i, 300000 + 50 * i, 0, 10.4 + 2 * i, 0.6 + 25 * i, "Section " + i)));
         }
 
-        /// <summary>Frame i of a camera is 40 + i pixels wide, so its width tells which frame is shown.</summary>
+        /// <summary>Frame i of a camera is 400 + i pixels wide, so its width tells which frame is shown.</summary>
         static void Frame(string path, int i)
         {
-            using (Bitmap image = new Bitmap(40 + i, 30))
+            using (Bitmap image = new Bitmap(400 + i, 300))
                 image.Save(path, ImageFormat.Jpeg);
         }
 
