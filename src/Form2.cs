@@ -96,17 +96,17 @@ namespace NorreNo
             // when this runs.
             var easting = Convert.ToDouble(txtEasting.Text);
             var northing = Convert.ToDouble(txtCoordinatesNorthing.Text);
-            var rows = photoCoordTable.Select().OrderBy(r => Math.Abs((double)r["x"] - easting)).ToList();
-            var newRows = photoCoordTable.Select().OrderBy(r => Math.Abs((double)r["y"] - northing)).ToList();
+            var rows = photoCoordTable.Select().OrderBy(r => Math.Abs((double)r["Easting"] - easting)).ToList();
+            var newRows = photoCoordTable.Select().OrderBy(r => Math.Abs((double)r["Northing"] - northing)).ToList();
             var count = photoCoordTable.Rows.Count;
             int ptID = 0;
 
             // The table needs at least one row. A strict comparison keeps the earliest row on
             // ties.
-            var distance = Math.Sqrt(Math.Pow(Convert.ToDouble(photoCoordTable.Rows[0]["x"]) - easting, 2) + Math.Pow(Convert.ToDouble(photoCoordTable.Rows[0]["y"]) - northing, 2));
+            var distance = Math.Sqrt(Math.Pow(Convert.ToDouble(photoCoordTable.Rows[0]["Easting"]) - easting, 2) + Math.Pow(Convert.ToDouble(photoCoordTable.Rows[0]["Northing"]) - northing, 2));
             for(int i =1;i< count;i++)
             {
-                var distanceNew = Math.Sqrt(Math.Pow(Convert.ToDouble(photoCoordTable.Rows[i]["x"]) - easting, 2) + Math.Pow(Convert.ToDouble(photoCoordTable.Rows[i]["y"]) - northing, 2));
+                var distanceNew = Math.Sqrt(Math.Pow(Convert.ToDouble(photoCoordTable.Rows[i]["Easting"]) - easting, 2) + Math.Pow(Convert.ToDouble(photoCoordTable.Rows[i]["Northing"]) - northing, 2));
                 if (distanceNew < distance)
                 {
                     distance = distanceNew;
@@ -116,11 +116,11 @@ namespace NorreNo
             // The row index also serves as the scroll position and the frame number.
             form1.hScrollBar1.Value = ptID;
             // Math.Round rounds halves to even, so 2.5 shows as 2.
-            form1.eastingsTxt.Text = Convert.ToString(Math.Round(Convert.ToDouble(photoCoordTable.Rows[ptID]["x"])));
-            form1.northingsTxt.Text = Convert.ToString(Math.Round(Convert.ToDouble(photoCoordTable.Rows[ptID]["y"])));
-            form1.elevationTxt.Text = Convert.ToString(Math.Round(Convert.ToDouble(photoCoordTable.Rows[ptID]["z"])));
-            form1.chainageTxt.Text= Convert.ToString(Math.Round(Convert.ToDouble(photoCoordTable.Rows[ptID]["ChainageStation"])));
-            form1.sectionName.Text= Convert.ToString(photoCoordTable.Rows[0]["sectionName"]);
+            form1.eastingsTxt.Text = Convert.ToString(Math.Round(Convert.ToDouble(photoCoordTable.Rows[ptID]["Easting"])));
+            form1.northingsTxt.Text = Convert.ToString(Math.Round(Convert.ToDouble(photoCoordTable.Rows[ptID]["Northing"])));
+            form1.elevationTxt.Text = Convert.ToString(Math.Round(Convert.ToDouble(photoCoordTable.Rows[ptID]["Chainage"])));
+            form1.chainageTxt.Text= Convert.ToString(Math.Round(Convert.ToDouble(photoCoordTable.Rows[ptID]["Section"])));
+            form1.sectionName.Text= Convert.ToString(photoCoordTable.Rows[ptID]["Name"]);
                     form1.currentFrameNo.Text = ptID.ToString();
             dsMapToCenter.MapFrame.Invalidate();
             dsMapToCenter.Refresh();
