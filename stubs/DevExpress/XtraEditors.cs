@@ -47,7 +47,6 @@ namespace DevExpress.XtraEditors
 
         public PictureSizeMode SizeMode
         {
-            get { return owner.SizeMode == PictureBoxSizeMode.StretchImage ? PictureSizeMode.Stretch : PictureSizeMode.Clip; }
             set { owner.SizeMode = value == PictureSizeMode.Stretch ? PictureBoxSizeMode.StretchImage : PictureBoxSizeMode.Normal; }
         }
     }
