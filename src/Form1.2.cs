@@ -80,7 +80,7 @@ namespace NorreNo
                 {
                     
                     SetControlsEnabled();
-                    StreamReader filein1 = new StreamReader(open1.FileName);
+                    using StreamReader filein1 = new StreamReader(open1.FileName);
                     FileInfo file = new FileInfo(open1.FileName);
                     dir = file.DirectoryName;
                     pathTextBox.Text = dir;
@@ -97,12 +97,12 @@ namespace NorreNo
                         noCamsUsed = cams.Count();
                         for (int i = 0; i < noCamsUsed; i++)
                         { sectionNames.Add(cams[i]); }
-                        string[] mapOrShps = filein1.ReadLine().Split(splitter);
+                        string[] mapOrShps = filein1.ReadLine().Split(splitter, StringSplitOptions.RemoveEmptyEntries);
                         for (int i = 0; i < mapOrShps.Length; i++)
                         {
                             // In the text format, a map entry whose last two characters are "as"
                             // goes to shapeFileInfo and any other entry goes to mapTiles.
-                            if (mapOrShps[i].Substring(mapOrShps[i].Length - 2, 2) == "as")
+                            if (mapOrShps[i].EndsWith("as"))
                             {
                                 int index = shapeFileInfo.Add(mapOrShps[i]);
                             }
@@ -178,7 +178,7 @@ namespace NorreNo
                                     int fnlength = filenode.InnerText.Length;
                                     // In the XML format, an entry ending in "shp" is a shape file
                                     // and anything else is a map tile.
-                                    if (filenode.InnerText.Substring(fnlength - 3, 3) == "shp")
+                                    if (filenode.InnerText.EndsWith("shp"))
                                     {
                                         int index = shapeFileInfo.Add(filenode.InnerText);
                                     }
@@ -346,7 +346,7 @@ namespace NorreNo
                             camFolderPath = bufger[0].ToString();
                             FileInfo picInfo = new FileInfo(camFolderPath);
                             surveyFolder = picInfo.Name;
-                            Bitmap pict = new Bitmap(camFolderPath);
+                            using Bitmap pict = new Bitmap(camFolderPath);
                             this.previewImage.Image = new Bitmap(camFolderPath);
                             this.previewImage.Properties.SizeMode = PictureSizeMode.Stretch;
 
@@ -368,7 +368,7 @@ namespace NorreNo
                             imageReader.Cam2Images = imageReader.cam2Controller(statusText);
                             // surveyFolder holds the first frame's file name with every leading
                             // '1' removed, so "1105.jpg" becomes "05.jpg" for the Cam2 lookup.
-                            string cam2Filename = statusText + "\\Cam2\\" + surveyFolder.TrimStart('1');
+                            string cam2Filename = (statusText + "\\Cam2\\" + surveyFolder.TrimStart('1')).Replace('\\', Path.DirectorySeparatorChar);
                             try
                             {
                                 thumbnailImage.Image = new Bitmap(cam2Filename);

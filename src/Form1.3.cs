@@ -81,7 +81,7 @@ namespace NorreNo
         public DataTable createRSETable(string path)
         {
             char[] delimiters = "\t".ToCharArray();
-            StreamReader reader = new StreamReader(path);
+            using StreamReader reader = new StreamReader(path);
             int x = 0;
             byte[] key = new byte[16];
             trackStart = 0;
@@ -227,7 +227,7 @@ namespace NorreNo
         public DataTable createGPRTable(string path)
         {
             char[] delimiters = "\t".ToCharArray();
-            StreamReader reader = new StreamReader(path);
+            using StreamReader reader = new StreamReader(path);
 
             string line;
             DataTable gpr = new DataTable();
@@ -270,7 +270,7 @@ namespace NorreNo
         public DataTable createGRIPTable(string path)
         {
             char[] delimiters = "\t".ToCharArray();
-            StreamReader reader = new StreamReader(path);
+            using StreamReader reader = new StreamReader(path);
             int x = 0;
             byte[] key = new byte[16];
             trackStart = 0;

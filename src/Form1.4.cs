@@ -94,7 +94,7 @@ namespace NorreNo
         public DataTable createP2CTable(string path)
         {
             char[] delimiterChars = "\t".ToCharArray();
-            StreamReader streamReader = new StreamReader(path);
+            using StreamReader streamReader = new StreamReader(path);
 
             DataTable datatable = new DataTable();
             DataColumn dec1 = datatable.Columns.Add("Easting", typeof(double));
@@ -109,6 +109,8 @@ namespace NorreNo
             int rowNumber = 0;
             while ((strLine = streamReader.ReadLine()) != null)
             {
+                if (strLine.Length == 0)
+                    continue;
                 string[] strarray = strLine.Split(delimiterChars);
                 DataRow dr = datatable.NewRow();
                 // The row is added before it is filled, so Rows[rowNumber] below refers to this
@@ -167,7 +169,7 @@ namespace NorreNo
                 {
                     string PathToSave = Path.GetDirectoryName(savechart.FileName);
 
-                    previewImage.Image.Save(savechart.FileName, ImageFormat.Jpeg); //save the file
+                    previewImage.Image?.Save(savechart.FileName, ImageFormat.Jpeg); //save the file
 
                     //To save the mask as well
                     if (previewImage.Image != null)
@@ -191,7 +193,7 @@ namespace NorreNo
             if (previewImage != null)
             {
                 // Prints the file at camFolderPath rather than the image shown in previewImage.
-                Bitmap image = new Bitmap(camFolderPath);// contain the image file eg. tif image.
+                using Bitmap image = new Bitmap(camFolderPath);// contain the image file eg. tif image.
                     RectangleF sRect = new Rectangle(0, 0, image.Width, image.Height); //sorce rect
 
                 int dwidth = e.PageSettings.PaperSize.Width;

@@ -41,6 +41,7 @@ namespace NorreNo.Tests
                 Assert.AreEqual("1", form.currentFrameNo.Text);
                 Assert.AreEqual(5, form.hScrollBar1.Maximum);
                 Assert.AreEqual(401, Ui.Field<PictureEdit>(form, "previewImage").Image.Width);
+                Assert.AreEqual(401, Ui.Field<PictureEdit>(form, "thumbnailImage").Image?.Width);
                 Assert.AreEqual(new[] { "400000", "300000", "10", "1", "Section 0" },
                     new[] { form.eastingsTxt, form.northingsTxt, form.elevationTxt, form.chainageTxt, form.sectionName }.Select(t => t.Text));
                 Assert.AreEqual("gps.txt", Ui.Field<BarStaticItem>(form, "positionItem").Caption);
@@ -104,6 +105,20 @@ namespace NorreNo.Tests
             {
                 ApplicationException thrown = Assert.Throws<ApplicationException>(() => Open(form, path));
                 StringAssert.Contains("FormatException", thrown.Message);
+            }
+        }
+
+        [Test]
+        public void MapLineWithATrailingSpaceAndAOneLetterTileLoads()
+        {
+            Session session = new Session(2, 1).Tile("t");
+            using (Form1 form = Ui.Start())
+            {
+                Open(form, TextSession(session, "Short run", "A", "t "));
+
+                Map map = Ui.Field<Map>(form, "mainMap");
+                Assert.AreEqual(2, map.Layers.Count);
+                Assert.AreEqual("t", map.Layers[0].DataSet.Name);
             }
         }
 

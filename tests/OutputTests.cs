@@ -35,6 +35,20 @@ namespace NorreNo.Tests
         }
 
         [Test]
+        public void SaveAfterAFailedOpenWritesNothing()
+        {
+            string folder = Directory.CreateDirectory(new Session(1, 0).Dir).FullName;
+            using (Form1 form = Load())
+            {
+                string bad = new Session(1, 1).Write("bad.GEOV", "<Session>", "<GPRheaderRow>ten</GPRheaderRow>", "</Session>");
+                Assert.Throws<ApplicationException>(() => OpenSessionTests.Open(form, bad));
+                Ui.ChooseFile(Path.Combine(folder, "frame.jpg"), "Save");
+                Ui.Click(form, "Save Image");
+            }
+            Assert.IsEmpty(Directory.GetFiles(folder));
+        }
+
+        [Test]
         public void CancellingTheSaveDialogWritesNothing()
         {
             string folder = Directory.CreateDirectory(new Session(1, 0).Dir).FullName;

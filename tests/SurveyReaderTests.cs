@@ -34,6 +34,12 @@ namespace NorreNo.Tests
             }
         }
 
+        /// <summary>Fails while any reader still holds the file open.</summary>
+        internal static void AssertClosed(string path)
+        {
+            Assert.DoesNotThrow(() => new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose(), path);
+        }
+
         static List<double> Values(Form1 form, string list)
         {
             return Ui.Field<List<double>>(form, list);
@@ -52,6 +58,7 @@ namespace NorreNo.Tests
                 Assert.AreEqual(new object[] { 123.45, 1.5, "OK", "No" }, table.Rows[0].ItemArray);
                 Assert.AreEqual(new[] { 123.45, 200 }, Values(form, "eastingValues"));
                 Assert.AreEqual(new[] { 1.5, 2.5 }, Values(form, "northingValues"));
+                AssertClosed(path);
             }
         }
 
@@ -68,6 +75,19 @@ namespace NorreNo.Tests
                 Assert.AreEqual(new object[] { 50.5, 3.5, "OK", "No" }, table.Rows.Cast<DataRow>().Single().ItemArray);
                 Assert.AreEqual(new[] { 50.5 }, Values(form, "eastingValues"));
                 Assert.AreEqual(new[] { 3.5 }, Values(form, "northingValues"));
+            }
+        }
+
+        [Test]
+        public void GprFileSkipsItsHeaderLine()
+        {
+            string path = Path.Combine(new Session(0, 0).Gpr("S", 3).Dir, "FO_Files", "S", "grr.json");
+            using (Form1 form = Ui.Start())
+            {
+                DataTable table = form.createGPRTable(path);
+
+                Assert.AreEqual(new[] { 1.0, 2, 3 }, table.Rows.Cast<DataRow>().Select(r => r["Epoch"]));
+                AssertClosed(path);
             }
         }
 
@@ -90,6 +110,7 @@ namespace NorreNo.Tests
                 Assert.AreEqual(DBNull.Value, table.Rows[1]["GPSLat"]);
                 Assert.AreEqual(8, table.Rows[1]["SpacingLast"]);
                 Assert.AreEqual("1050", table.Rows[1]["Counter"]);
+                AssertClosed(path);
             }
         }
 
@@ -100,6 +121,7 @@ namespace NorreNo.Tests
             string path = Encrypted(new[] { GripRow(5, "51 30.5 N") });
             using (Form1 form = Ui.Start())
                 Assert.Throws<ArgumentException>(() => form.createGRIPTable(path));
+            AssertClosed(path);
         }
     }
 }
