@@ -118,7 +118,7 @@ namespace NorreNo
                         {
                             string tempfile = filein1.ReadLine();
                             positionItem.Caption = tempfile;
-                            mapFileName = tempfile;
+                            gpsFileName = tempfile;
                         }
                         if (!filein1.EndOfStream)
                         {
@@ -192,120 +192,120 @@ namespace NorreNo
                             // other value is only stored.
                             if (projectNode.Name == "GPRsurveyExtension")
                             {
-                                lastSurveyPath = projectNode.InnerText;
-                                if (lastSurveyPath == "Column")
+                                gprSurveyExtension = projectNode.InnerText;
+                                if (gprSurveyExtension == "Column")
                                 { otherSurveyData.Add("GPS"); }
                             }
                             // Convert.ToInt32 throws on empty or non-numeric text, which aborts
                             // loading through the handler that wraps it in an
                             // ApplicationException.
                             if (projectNode.Name == "GPRheaderRow")
-                            { cameraIndex = Convert.ToInt32(projectNode.InnerText); }
+                            { gprHeaderRow = Convert.ToInt32(projectNode.InnerText); }
                             if (projectNode.Name == "GPRdataStartRow")
-                            { videoWidth = Convert.ToInt32(projectNode.InnerText); }
+                            { gprDataStartRow = Convert.ToInt32(projectNode.InnerText); }
                             if (projectNode.Name == "GPIC_SurveyExtension")
                             {
-                                thumbnailPath = projectNode.InnerText;
-                                if (thumbnailPath == "Column")
+                                gpicSurveyExtension = projectNode.InnerText;
+                                if (gpicSurveyExtension == "Column")
                                 { otherSurveyData.Add("GPIC_Column"); }
                             }
                             if (projectNode.Name == "GPIC_HeaderRow")
-                            { gpsIndex = Convert.ToInt32(projectNode.InnerText); }
+                            { gpicHeaderRow = Convert.ToInt32(projectNode.InnerText); }
                             if (projectNode.Name == "GPIC_DataStartRow")
-                            { totalFrames = Convert.ToInt32(projectNode.InnerText); }
+                            { gpicDataStartRow = Convert.ToInt32(projectNode.InnerText); }
                             if (projectNode.Name == "LVII_SurveyExtension")
                             {
-                                logFileName = projectNode.InnerText;
-                                if (logFileName == "Column")
+                                lviiSurveyExtension = projectNode.InnerText;
+                                if (lviiSurveyExtension == "Column")
                                 { otherSurveyData.Add("LVII"); }
                             }
                             if (projectNode.Name == "LVIIheaderRow")
-                            { offsetX = Convert.ToInt32(projectNode.InnerText); }
+                            { lviiHeaderRow = Convert.ToInt32(projectNode.InnerText); }
                             if (projectNode.Name == "LVIIdataStartRow")
-                            { offsetY = Convert.ToInt32(projectNode.InnerText); }
+                            { lviiDataStartRow = Convert.ToInt32(projectNode.InnerText); }
                             if (projectNode.Name == "IPRD_SurveyExtension")
                             {
-                                exportFolder = projectNode.InnerText;
-                                if (exportFolder == "Column")
+                                iprdSurveyExtension = projectNode.InnerText;
+                                if (iprdSurveyExtension == "Column")
                                 { int index = otherSurveyData.Add("IPRD"); }
                             }
                             if (projectNode.Name == "IPRDheaderRow")
-                            { zoomLevel = Convert.ToInt32(projectNode.InnerText); }
+                            { iprdHeaderRow = Convert.ToInt32(projectNode.InnerText); }
                             if (projectNode.Name == "IPRDdataStartRow")
-                            { currentSection = Convert.ToInt32(projectNode.InnerText); }
+                            { iprdDataStartRow = Convert.ToInt32(projectNode.InnerText); }
                             if (projectNode.Name == "BDS_SurveyExtension")
                             {
-                                sectionLabel = projectNode.InnerText;
-                                if (sectionLabel == "Column")
+                                bdsSurveyExtension = projectNode.InnerText;
+                                if (bdsSurveyExtension == "Column")
                                 { otherSurveyData.Add("BDS"); }
                             }
                             if (projectNode.Name == "BDSheaderRow")
-                            { minDepth  = Convert.ToInt32(projectNode.InnerText); }
+                            { bdsHeaderRow  = Convert.ToInt32(projectNode.InnerText); }
                             if (projectNode.Name == "BDSdataStartRow")
-                            { maxDepth = Convert.ToInt32(projectNode.InnerText); }
+                            { bdsDataStartRow = Convert.ToInt32(projectNode.InnerText); }
                             if (projectNode.Name == "CAT_SurveyExtension")
                             {
-                                depthUnits = projectNode.InnerText;
-                                if (depthUnits == "Column")
+                                catSurveyExtension = projectNode.InnerText;
+                                if (catSurveyExtension == "Column")
                                 { otherSurveyData.Add("CAT"); }
                             }
                             if (projectNode.Name == "CATHeaderRow")
-                            { markerSize = Convert.ToInt32(projectNode.InnerText); }
+                            { catHeaderRow = Convert.ToInt32(projectNode.InnerText); }
                             if (projectNode.Name == "CATDataStartRow")
-                            { lineWidth = Convert.ToInt32(projectNode.InnerText); }
+                            { catDataStartRow = Convert.ToInt32(projectNode.InnerText); }
                             if (projectNode.Name == "ExtraFile_1_extension")
                             {
-                                projectName = projectNode.InnerText;
-                                if (projectName == "Column")
+                                extraFile1Extension = projectNode.InnerText;
+                                if (extraFile1Extension == "Column")
                                 { int index = otherSurveyData.Add("EF1"); }
                             }
                             if (projectNode.Name == "ExtraFile1HeaderRow")
-                            { startFrame = Convert.ToInt32(projectNode.InnerText); }
+                            { extraFile1HeaderRow = Convert.ToInt32(projectNode.InnerText); }
                             if (projectNode.Name == "ExtraFile1DataStartRow")
-                            { endFrame = Convert.ToInt32(projectNode.InnerText); }
+                            { extraFile1DataStartRow = Convert.ToInt32(projectNode.InnerText); }
                             if (projectNode.Name == "ExtraFile_2_extension")
                             {
-                                reportPath = projectNode.InnerText;
-                                if (reportPath == "Column")
+                                extraFile2Extension = projectNode.InnerText;
+                                if (extraFile2Extension == "Column")
                                 { int index = otherSurveyData.Add("EF2"); }
                             }
                             if (projectNode.Name == "ExtraFile2HeaderRow")
-                            { pixelScale = Convert.ToInt32(projectNode.InnerText); }
+                            { extraFile2HeaderRow = Convert.ToInt32(projectNode.InnerText); }
                             if (projectNode.Name == "ExtraFile2DataStartRow")
-                            { dataVersion = Convert.ToInt32(projectNode.InnerText); }
+                            { extraFile2DataStartRow = Convert.ToInt32(projectNode.InnerText); }
                             if (projectNode.Name == "ExtraFile_3_extension")
                             {
-                                notesText = projectNode.InnerText;
-                                if (notesText == "Column")
+                                extraFile3Extension = projectNode.InnerText;
+                                if (extraFile3Extension == "Column")
                                 { int index = otherSurveyData.Add("EF3"); }
                             }
                             if (projectNode.Name == "ExtraFile3HeaderRow")
-                            { channelCount  = Convert.ToInt32(projectNode.InnerText); }
+                            { extraFile3HeaderRow  = Convert.ToInt32(projectNode.InnerText); }
                             if (projectNode.Name == "ExtraFile3DataStartRow")
-                            { sampleRate = Convert.ToInt32(projectNode.InnerText); }
+                            { extraFile3DataStartRow = Convert.ToInt32(projectNode.InnerText); }
                             if (projectNode.Name == "ExtraFile_4_extension")
                             {
-                                cameraName = projectNode.InnerText;
-                                if (cameraName == "Column")
+                                extraFile4Extension = projectNode.InnerText;
+                                if (extraFile4Extension == "Column")
                                 { int index = otherSurveyData.Add("EF4"); }
                             }
                             if (projectNode.Name == "ExtraFile4HeaderRow")
-                            { columnCount = Convert.ToInt32(projectNode.InnerText); }
+                            { extraFile4HeaderRow = Convert.ToInt32(projectNode.InnerText); }
                             if (projectNode.Name == "ExtraFile4DataStartRow")
-                            { selectedCamera = Convert.ToInt32(projectNode.InnerText); }
+                            { extraFile4DataStartRow = Convert.ToInt32(projectNode.InnerText); }
                             if (projectNode.Name == "ExtraFile_5_extension")
                             {
-                                timestampText = projectNode.InnerText;
-                                if (timestampText == "Column")
+                                extraFile5Extension = projectNode.InnerText;
+                                if (extraFile5Extension == "Column")
                                 { int index = otherSurveyData.Add("EF5"); }
                             }
                             if (projectNode.Name == "ExtraFile5HeaderRow")
-                            { trimStart = Convert.ToInt32(projectNode.InnerText); }
+                            { extraFile5HeaderRow = Convert.ToInt32(projectNode.InnerText); }
                             if (projectNode.Name == "ExtraFile5DataStartRow")
-                            { trimEnd = Convert.ToInt32(projectNode.InnerText); }
+                            { extraFile5DataStartRow = Convert.ToInt32(projectNode.InnerText); }
                             if (projectNode.Name == "GPS_surveyExtension")
                             {
-                                mapFileName = projectNode.InnerText;
+                                gpsFileName = projectNode.InnerText;
                                 positionItem.Caption = projectNode.InnerText;
                             }
 

@@ -154,12 +154,12 @@ namespace NorreNo
                                 if (i == 4)
                                 {
                                     // The raw value is scaled down by 100 and shifted by
-                                    // columnCount. For example, 12345 with columnCount 20 gives
+                                    // extraFile4HeaderRow. For example, 12345 with extraFile4HeaderRow 20 gives
                                     // 123.45 - 20 = 103.45. Field 4 here and field 3 below feed
                                     // the same column, so both layouts must keep this formula in
                                     // step.
-                                    rseDT.Rows[j][0] = Convert.ToDouble(row[i]) / 100 - columnCount;
-                                    eastingValues.Add(Convert.ToDouble(row[i]) / 100 - columnCount);
+                                    rseDT.Rows[j][0] = Convert.ToDouble(row[i]) / 100 - extraFile4HeaderRow;
+                                    eastingValues.Add(Convert.ToDouble(row[i]) / 100 - extraFile4HeaderRow);
                                 }
                                 else if (i == 5)
                                 {
@@ -203,8 +203,8 @@ namespace NorreNo
                                 }
                                 else if (i == 3)
                                 {
-                                    rseDT.Rows[j][0] = Convert.ToDouble(row[i]) / 100 - columnCount;
-                                    eastingValues.Add(Convert.ToDouble(row[i]) / 100 - columnCount);
+                                    rseDT.Rows[j][0] = Convert.ToDouble(row[i]) / 100 - extraFile4HeaderRow;
+                                    eastingValues.Add(Convert.ToDouble(row[i]) / 100 - extraFile4HeaderRow);
                                 }
                                 else if (i == 4)
                                 {
@@ -325,9 +325,9 @@ namespace NorreNo
                     if (Int32.TryParse(row[0], out j))
                     {
                         double cc = Convert.ToDouble(row[0]);
-                        double cc2 = cc - cameraIndex;
-                        // Rows whose counter is below cameraIndex are dropped, and kept rows are
-                        // rebased. For example, counter 1050 with cameraIndex 1000 is stored as
+                        double cc2 = cc - gprHeaderRow;
+                        // Rows whose counter is below gprHeaderRow are dropped, and kept rows are
+                        // rebased. For example, counter 1050 with gprHeaderRow 1000 is stored as
                         // 50.
                         if (cc2 >= 0)
                         {
@@ -337,7 +337,7 @@ namespace NorreNo
                             {
                                 if (i == 0)
                                 {
-                                    dtgrip.Rows[index][i] = Convert.ToDouble(row[i]) - cameraIndex;
+                                    dtgrip.Rows[index][i] = Convert.ToDouble(row[i]) - gprHeaderRow;
                                 }
                                 else if (i == 7 || i == 8)
                                 {

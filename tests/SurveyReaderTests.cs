@@ -102,7 +102,7 @@ namespace NorreNo.Tests
             string path = Encrypted(new[] { "Counter\tDepth", GripRow(999, ""), GripRow(1000, ""), GripRow(1050, "") });
             using (Form1 form = Ui.Start())
             {
-                typeof(Form1).GetField("cameraIndex", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(form, 1000);
+                typeof(Form1).GetField("gprHeaderRow", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(form, 1000);
                 DataTable table = form.createGRIPTable(path);
 
                 Assert.AreEqual(new[] { 0.0, 50 }, table.Rows.Cast<DataRow>().Select(r => r["Epoch"]));
