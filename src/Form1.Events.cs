@@ -67,20 +67,20 @@ namespace NorreNo
         {
             if (showGridCheck.Checked == true)
             {
-               applyButton.Enabled = true;
-               calibrateButton.Enabled = true;
-               nextButton.Enabled = true;
-               resetButton.Enabled = true;
+               showFrameButton.Enabled = true;
+               playForwardButton.Enabled = true;
+               playBackwardButton.Enabled = true;
+               stopPlaybackButton.Enabled = true;
                followCheck.Enabled = true;
                hScrollBar1.Enabled = true;
                speedUpDown.Enabled = true;
             }
             else
             {
-                applyButton.Enabled = false;
-                calibrateButton.Enabled = false;
-                nextButton.Enabled = false;
-                resetButton.Enabled = false;
+                showFrameButton.Enabled = false;
+                playForwardButton.Enabled = false;
+                playBackwardButton.Enabled = false;
+                stopPlaybackButton.Enabled = false;
                 followCheck.Enabled = false;
                 hScrollBar1.Enabled = false;
                 speedUpDown.Enabled = false;
@@ -437,7 +437,7 @@ namespace NorreNo
                 {
                 double step = Convert.ToDouble(sText);
 
-                double barwidth = Convert.ToDouble(dateMaskBox.Text);
+                double barwidth = Convert.ToDouble(chartRowsBox.Text);
 
                 // Worked example with a bar width of 10: step 30 gives 3 intervals and an axis
                 // window of 20 to 30; step 25 also rounds up to 3 and gives 20 to 30; step 5 gives

@@ -322,10 +322,10 @@ namespace NorreNo
                     {
                         if (i == 0)
                         {
-                            // The panels are hidden when the first camera loads. profilePanel
+                            // The panels are hidden when the first camera loads. cam2Panel
                             // becomes visible again only if a second camera exists, and mapPanel
                             // and dataPanel stay hidden in this method.
-                            profilePanel.Visibility = DevExpress.XtraBars.Docking.DockVisibility.Hidden;
+                            cam2Panel.Visibility = DevExpress.XtraBars.Docking.DockVisibility.Hidden;
                             mapPanel.Visibility = DevExpress.XtraBars.Docking.DockVisibility.Hidden;
                             dataPanel.Visibility = DevExpress.XtraBars.Docking.DockVisibility.Hidden;
                             
@@ -364,7 +364,7 @@ namespace NorreNo
                         }
                         if (i == 1)
                         {
-                            profilePanel.Visibility = DevExpress.XtraBars.Docking.DockVisibility.Visible;
+                            cam2Panel.Visibility = DevExpress.XtraBars.Docking.DockVisibility.Visible;
                             imageReader.Cam2Images = imageReader.cam2Controller(statusText);
                             // surveyFolder holds the first frame's file name with every leading
                             // '1' removed, so "1105.jpg" becomes "05.jpg" for the Cam2 lookup.
@@ -446,7 +446,7 @@ namespace NorreNo
                         AddPointFeature(xx, yy);
                         mainMap.CollisionDetection = true;
                         this.WindowCenter(mainMap, currentCoordinate);
-                        double DistancePct = Convert.ToInt32(dateMaskBox.Text);
+                        double DistancePct = Convert.ToInt32(chartRowsBox.Text);
                         this.ClearGraph(profileGraph);
                         lineIPRD = new PointPairList(elevationValues.ToArray(), depthValues.ToArray());
                         profilePane = this.profileGraph.GraphPane;
@@ -484,12 +484,12 @@ namespace NorreNo
                 }
 
                 // Charts are refreshed only if some survey data was flagged. Otherwise the graph
-                // panel auto-hides and dateMaskBox is disabled.
+                // panel auto-hides and chartRowsBox is disabled.
                 if (otherSurveyData.Count > 0)
                 {
                     try
                     {
-                        applyButton.Enabled = false;
+                        showFrameButton.Enabled = false;
                         RefreshGprCharts();
                     }
                     catch (Exception ez)
@@ -500,7 +500,7 @@ namespace NorreNo
                 else
                 {
                     graphPanel.Visibility = DevExpress.XtraBars.Docking.DockVisibility.AutoHide;
-                    dateMaskBox.Enabled = false;
+                    chartRowsBox.Enabled = false;
                 }
 
                 // The view is a square of plus or minus mapZoomLevel map units around the current
@@ -524,8 +524,8 @@ namespace NorreNo
                 }
                 ((IRenderable)mainMap.MapFrame).Invalidate();
                 mainMap.Refresh();
-                exportButton.Enabled = true;
-                zoomInButton.Enabled = true;
+                printPreviewButton.Enabled = true;
+                printButton.Enabled = true;
                 saveButton.Enabled = true;
                 analysisGroup.Enabled = true;
                 Cursor.Current = Cursors.Default;

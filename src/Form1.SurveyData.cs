@@ -21,10 +21,10 @@ namespace NorreNo
                 string s = files;
                 if (s == "GPS")
                 {
-                    dateMaskBox.Enabled = true;
+                    chartRowsBox.Enabled = true;
                     gprdt = createGPRTable(dir + "\\FO_Files\\" + surveyFileName + "\\grr.json");
                     // Convert.ToInt16 throws when the text is not a number or is above 32767.
-                    rowsinTable = Convert.ToInt16(dateMaskBox.Text);
+                    rowsinTable = Convert.ToInt16(chartRowsBox.Text);
                     gprTables = SplitTableIntoChunks(gprdt, rowsinTable);
                     double ss = gprdt.Rows.Count;
                     // For example, 250 rows with 100 rows per page gives ceiling(2.5) = 3 frames.

@@ -205,8 +205,7 @@ namespace NorreNo
         private DevExpress.XtraBars.Ribbon.RibbonControl ribbonControl;
         private DevExpress.XtraBars.BarButtonItem openButton;
         private DevExpress.XtraBars.BarButtonItem saveButton;
-        private DevExpress.XtraBars.BarButtonItem exportButton;
-        private DevExpress.XtraBars.BarButtonItem zoomInButton;
+        private DevExpress.XtraBars.BarButtonItem printPreviewButton;
         private DevExpress.XtraBars.BarButtonItem zoomOutButton;
         private DevExpress.XtraBars.BarCheckItem showGridCheck;
         private DevExpress.XtraBars.BarCheckItem showLegendCheck;
@@ -225,7 +224,7 @@ namespace NorreNo
         private DevExpress.XtraBars.Ribbon.RibbonPage analysisPage;
         private DevExpress.XtraBars.Ribbon.RibbonPageGroup analysisGroup;
         private DotSpatial.Controls.Map mainMap;
-        private DevExpress.XtraBars.BarButtonItem mapButton;
+        private DevExpress.XtraBars.BarButtonItem findCoordsButton;
         private DevExpress.Utils.ToolTipController toolTips;
         private DevExpress.XtraBars.BarButtonItem helpButton;
         private DevExpress.XtraBars.Ribbon.RibbonPage reportPage;
@@ -241,7 +240,7 @@ namespace NorreNo
         private DevExpress.XtraBars.Docking.ControlContainer tableContainer;
         private DevExpress.XtraEditors.SplitContainerControl tableSplit;
         public System.Windows.Forms.Label label5;
-        private System.Windows.Forms.MaskedTextBox dateMaskBox;
+        private System.Windows.Forms.MaskedTextBox chartRowsBox;
         private DevExpress.Utils.ToolTipController helpToolTips;
         private System.Windows.Forms.Button runButton;
         private System.Windows.Forms.Label statusLabel;
@@ -261,7 +260,7 @@ namespace NorreNo
         private DevExpress.XtraEditors.SplitContainerControl videoSplit;
         private DevExpress.XtraBars.Docking.DockPanel legendPanel;
         private DevExpress.XtraBars.Docking.ControlContainer legendContainer;
-        private DevExpress.XtraBars.Docking.DockPanel profilePanel;
+        private DevExpress.XtraBars.Docking.DockPanel cam2Panel;
         private DevExpress.XtraBars.Docking.ControlContainer profileContainer;
         private DevExpress.XtraBars.Docking.DockPanel mapPanel;
         private DevExpress.XtraBars.Docking.ControlContainer mapContainer;
@@ -273,13 +272,13 @@ namespace NorreNo
         private DevExpress.XtraBars.Docking2010.Views.Tabbed.Document frameDocument;
         private DevExpress.XtraBars.BarButtonItem exitButton;
         private DevExpress.LookAndFeel.DefaultLookAndFeel lookAndFeel;
-        private DevExpress.XtraEditors.SimpleButton calibrateButton;
+        private DevExpress.XtraEditors.SimpleButton playForwardButton;
         private DevExpress.XtraEditors.CheckButton followCheck;
-        private DevExpress.XtraEditors.SimpleButton resetButton;
-        private DevExpress.XtraEditors.SimpleButton nextButton;
+        private DevExpress.XtraEditors.SimpleButton stopPlaybackButton;
+        private DevExpress.XtraEditors.SimpleButton playBackwardButton;
         public DevExpress.XtraEditors.HScrollBar hScrollBar1;
         private DevExpress.XtraEditors.GroupControl controlGroup;
-        private DevExpress.XtraEditors.SimpleButton applyButton;
+        private DevExpress.XtraEditors.SimpleButton showFrameButton;
         private DevExpress.XtraBars.BarButtonItem aboutButton;
         private DevExpress.XtraBars.Docking.DockPanel infoPanel;
         private DevExpress.XtraBars.Docking.DockPanel gridPanel;

@@ -63,9 +63,9 @@ namespace NorreNo.Tests
                 Assert.AreEqual(100, ((DataTable)chart.Series["GPR Volts14"].DataSource).Rows.Count);
                 Assert.AreEqual("Volts14", chart.Series["GPR Volts14"].ValueDataMembers.Single());
                 Assert.AreEqual(100.0, ((XYDiagram)chart.Diagram).AxisX.VisualRange.MaxValue);
-                Assert.IsTrue(Ui.Field<MaskedTextBox>(form, "dateMaskBox").Enabled);
+                Assert.IsTrue(Ui.Field<MaskedTextBox>(form, "chartRowsBox").Enabled);
 
-                foreach (string name in new[] { "saveButton", "exportButton", "zoomInButton" })
+                foreach (string name in new[] { "saveButton", "printPreviewButton", "printButton" })
                     Assert.IsTrue(Ui.Field<BarButtonItem>(form, name).Enabled, name);
                 Assert.IsTrue(Ui.Field<RibbonPageGroup>(form, "analysisGroup").Enabled);
                 Assert.IsTrue(form.hScrollBar1.Enabled);
@@ -85,7 +85,7 @@ namespace NorreNo.Tests
 
                 StringAssert.EndsWith(":   Xml run", form.Text);
                 Assert.AreEqual(1, form.noCamsUsed);
-                Assert.AreEqual(DockVisibility.Hidden, Ui.Field<DockPanel>(form, "profilePanel").Visibility);
+                Assert.AreEqual(DockVisibility.Hidden, Ui.Field<DockPanel>(form, "cam2Panel").Visibility);
                 Assert.AreEqual("4", Ui.Field<TextBox>(form, "frameTextBox").Text);
                 Map map = Ui.Field<Map>(form, "mainMap");
                 Assert.AreEqual("roads_shp", map.Layers[0].DataSet.Name);
@@ -133,8 +133,8 @@ namespace NorreNo.Tests
                 Assert.AreEqual("3", Ui.Field<TextBox>(form, "frameTextBox").Text);
                 Assert.AreEqual(0, Ui.Field<Map>(form, "mainMap").Layers.Count);
                 Assert.AreEqual(DockVisibility.AutoHide, Ui.Field<DockPanel>(form, "graphPanel").Visibility);
-                Assert.IsFalse(Ui.Field<MaskedTextBox>(form, "dateMaskBox").Enabled);
-                Assert.IsTrue(Ui.Field<SimpleButton>(form, "applyButton").Enabled);
+                Assert.IsFalse(Ui.Field<MaskedTextBox>(form, "chartRowsBox").Enabled);
+                Assert.IsTrue(Ui.Field<SimpleButton>(form, "showFrameButton").Enabled);
             }
         }
     }

@@ -14,12 +14,12 @@ namespace NorreNo.Tests
             {
                 Assert.IsTrue(Ui.Field<BarButtonItem>(form, "openButton").Enabled);
                 Assert.IsTrue(Ui.Field<BarButtonItem>(form, "exitButton").Enabled);
-                foreach (string name in new[] { "saveButton", "exportButton", "zoomInButton" })
+                foreach (string name in new[] { "saveButton", "printPreviewButton", "printButton" })
                     Assert.IsFalse(Ui.Field<BarButtonItem>(form, name).Enabled, name);
                 Assert.IsFalse(Ui.Field<RibbonPageGroup>(form, "analysisGroup").Enabled);
-                foreach (string name in new[] { "applyButton", "calibrateButton", "nextButton", "resetButton", "followCheck", "hScrollBar1", "speedUpDown" })
+                foreach (string name in new[] { "showFrameButton", "playForwardButton", "playBackwardButton", "stopPlaybackButton", "followCheck", "hScrollBar1", "speedUpDown" })
                     Assert.IsFalse(Ui.Field<Control>(form, name).Enabled, name);
-                Assert.AreEqual("100", Ui.Field<MaskedTextBox>(form, "dateMaskBox").Text);
+                Assert.AreEqual("100", Ui.Field<MaskedTextBox>(form, "chartRowsBox").Text);
             }
         }
     }
