@@ -192,8 +192,8 @@ namespace NorreNo
         {
             if (previewImage != null)
             {
-                // Prints the file at camFolderPath rather than the image shown in previewImage.
-                using Bitmap image = new Bitmap(camFolderPath);// contain the image file eg. tif image.
+                // Prints the file at firstFramePath rather than the image shown in previewImage.
+                using Bitmap image = new Bitmap(firstFramePath);// contain the image file eg. tif image.
                     RectangleF sRect = new Rectangle(0, 0, image.Width, image.Height); //sorce rect
 
                 int dwidth = e.PageSettings.PaperSize.Width;
@@ -221,7 +221,7 @@ namespace NorreNo
 
         private void ResetImage()
         {
-            previewImage.Image = new Bitmap(camFolderPath);
+            previewImage.Image = new Bitmap(firstFramePath);
         }
         #endregion
 

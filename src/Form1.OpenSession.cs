@@ -88,7 +88,7 @@ namespace NorreNo
                     // the XML branch.
                     if (file.Extension == ".geoV")
                     {
-                        statusText = dir + "\\Survey\\" + "Photo2Cart_Session.xml";
+                        framesFolder = dir + "\\Survey\\" + "Photo2Cart_Session.xml";
                         this.Text = "GPR / GRIP Video Session   :   " + filein1.ReadLine();
                         // The text session is line based: the session name, then space-separated
                         // camera section names, then map or shape names, then an optional position
@@ -134,7 +134,7 @@ namespace NorreNo
                     }
                     else //XML file
                     {
-                        statusText = dir + "\\Survey\\" + "Photo2Cart_Session.xml";
+                        framesFolder = dir + "\\Survey\\" + "Photo2Cart_Session.xml";
                         XmlDocument projDocument = new XmlDocument();
                         // With no resolver, Load does not fetch external DTDs or entities named in
                         // the session file.
@@ -329,29 +329,29 @@ namespace NorreNo
                             mapPanel.Visibility = DevExpress.XtraBars.Docking.DockVisibility.Hidden;
                             dataPanel.Visibility = DevExpress.XtraBars.Docking.DockVisibility.Hidden;
                             
-                            string[] bufger = imageReader.cam1Controller(statusText);
-                            imageReader.Cam1Images = bufger;
+                            string[] cam1Frames = imageReader.cam1Controller(framesFolder);
+                            imageReader.Cam1Images = cam1Frames;
                             this.hScrollBar1.Minimum = 0;
                             // The scroll range is zero based while the frame label is one based,
                             // so 250 images give scroll values 0 to 249, a frame count of 250 and
                             // a first frame shown as "1".
-                            this.hScrollBar1.Maximum = bufger.Length - 1;
-                            this.frameTextBox.Text = bufger.Length.ToString();
+                            this.hScrollBar1.Maximum = cam1Frames.Length - 1;
+                            this.frameTextBox.Text = cam1Frames.Length.ToString();
                             currentFrameNo.Text = ('1').ToString();
                             NumComparer numcomp = new NumComparer();
-                            // bufger is sorted with NumComparer after being handed to Cam1Images,
-                            // and only after sorting is bufger[0] taken as the preview frame and
-                            // as the source of surveyFolder.
-                            System.Array.Sort(bufger, numcomp);
-                            camFolderPath = bufger[0].ToString();
-                            FileInfo picInfo = new FileInfo(camFolderPath);
-                            surveyFolder = picInfo.Name;
-                            using Bitmap pict = new Bitmap(camFolderPath);
-                            this.previewImage.Image = new Bitmap(camFolderPath);
+                            // cam1Frames is sorted with NumComparer after being handed to Cam1Images,
+                            // and only after sorting is cam1Frames[0] taken as the preview frame and
+                            // as the source of firstFrameName.
+                            System.Array.Sort(cam1Frames, numcomp);
+                            firstFramePath = cam1Frames[0];
+                            FileInfo picInfo = new FileInfo(firstFramePath);
+                            firstFrameName = picInfo.Name;
+                            using Bitmap pict = new Bitmap(firstFramePath);
+                            this.previewImage.Image = new Bitmap(firstFramePath);
                             this.previewImage.Properties.SizeMode = PictureSizeMode.Stretch;
 
                             // The position table comes from the Photo2CartInfo subfolder, while
-                            // statusText points at the session file in Survey.
+                            // framesFolder is the folder of camera frames in Survey.
                             p2cDir = dir + "\\Survey\\Photo2CartInfo\\Photo2Cart_Session.xml";
                             photoCart = createP2CTable(p2cDir);
                             // Row 0 of the position table gives the starting position. Math.Round
@@ -365,10 +365,10 @@ namespace NorreNo
                         if (i == 1)
                         {
                             cam2Panel.Visibility = DevExpress.XtraBars.Docking.DockVisibility.Visible;
-                            imageReader.Cam2Images = imageReader.cam2Controller(statusText);
-                            // surveyFolder holds the first frame's file name with every leading
+                            imageReader.Cam2Images = imageReader.cam2Controller(framesFolder);
+                            // firstFrameName holds the first frame's file name with every leading
                             // '1' removed, so "1105.jpg" becomes "05.jpg" for the Cam2 lookup.
-                            string cam2Filename = (statusText + "\\Cam2\\" + surveyFolder.TrimStart('1')).Replace('\\', Path.DirectorySeparatorChar);
+                            string cam2Filename = (framesFolder + "\\Cam2\\" + firstFrameName.TrimStart('1')).Replace('\\', Path.DirectorySeparatorChar);
                             try
                             {
                                 thumbnailImage.Image = new Bitmap(cam2Filename);
@@ -391,8 +391,8 @@ namespace NorreNo
 
                 // Without this folder no map layers or profile are built, and the view extents
                 // below use whatever currentX and currentY already hold.
-                string glengthDir = dir + "\\Survey\\GoogleLengthTest";
-                if (Directory.Exists(glengthDir))
+                string mapFolder = dir + "\\Survey\\GoogleLengthTest";
+                if (Directory.Exists(mapFolder))
                 {
                     try
                     {
@@ -407,7 +407,7 @@ namespace NorreNo
                         {
                             foreach (string item in mapTiles)
                             {
-                                DotSpatial.Data.IImageData imaged = dataMan.OpenImage(glengthDir + "\\" + item + ".png");
+                                DotSpatial.Data.IImageData imaged = dataMan.OpenImage(mapFolder + "\\" + item + ".png");
                                 mainMap.Projection = osgb36;
                                 imaged.Projection = mainMap.Projection;
                                 mainMap.Layers.Add(imaged);
@@ -418,7 +418,7 @@ namespace NorreNo
                         {
                             foreach (string shape in shapeFileInfo)
                             {
-                                IFeatureSet fs = FeatureSet.Open(glengthDir + "\\" + shape + ".shp");
+                                IFeatureSet fs = FeatureSet.Open(mapFolder + "\\" + shape + ".shp");
                                 mainMap.Projection = osgb36;
                                 fs.Projection = osgb36;
                                 IMapFeatureLayer lyr = mainMap.Layers.Add(fs);
@@ -446,7 +446,7 @@ namespace NorreNo
                         AddPointFeature(xx, yy);
                         mainMap.CollisionDetection = true;
                         this.WindowCenter(mainMap, currentCoordinate);
-                        double DistancePct = Convert.ToInt32(chartRowsBox.Text);
+                        double rowsPerPage = Convert.ToInt32(chartRowsBox.Text);
                         this.ClearGraph(profileGraph);
                         lineIPRD = new PointPairList(elevationValues.ToArray(), depthValues.ToArray());
                         profilePane = this.profileGraph.GraphPane;

@@ -64,8 +64,8 @@ namespace NorreNo
         public int noCamsUsed;
         public string[] camfiles;
         public string[] camfiles2;
-        private string camFolderPath;
-        private string surveyFolder;
+        private string firstFramePath;
+        private string firstFrameName;
         public string p2cDir;
         public DataTable photoCart;
         public DataTable gprdt;
@@ -110,7 +110,7 @@ namespace NorreNo
         public DataTable dtGPS;
         public double currentX;
         public double currentY;
-        private string statusText;
+        private string framesFolder;
         private LinkLabel mapLinkLabel;
         private DevExpress.XtraMap.VectorItemsLayer vectorLayer;
         public string surveyFileName;
