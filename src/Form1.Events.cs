@@ -370,12 +370,12 @@ namespace NorreNo
          */
         private void OnSliderValueChanged(object sender, EventArgs e)
         {
-            int value = Convert.ToInt32((Convert.ToDouble(hScrollBar1.Value)));
+            int value = hScrollBar1.Value;
             // The slider is zero-based and the frame number shown is one-based: index 0 shows as
             // 1.
             currentFrameNo.Text = (value + 1).ToString();
 
-            ((ZedGraph.GraphObj)gridLine).Location.X = Convert.ToDouble(this.chainageTxt.Text);
+            gridLine.Location.X = Convert.ToDouble(this.chainageTxt.Text);
             this.profileGraph.AxisChange();
             this.profileGraph.Invalidate();
             this.profileGraph.Refresh();
@@ -402,7 +402,7 @@ namespace NorreNo
                 // by one for each handled scroll.
                 if (hScrollBar1.Value != initialSliderValue)
                 {
-                    int value = Convert.ToInt32((Convert.ToDouble(hScrollBar1.Value)));
+                    int value = hScrollBar1.Value;
 
                     eastingsTxt.Text = Convert.ToString(Math.Round(Convert.ToDouble(this.photoCart.Rows[value]["Easting"])));
                     northingsTxt.Text = Convert.ToString(Math.Round(Convert.ToDouble(this.photoCart.Rows[value]["Northing"])));
@@ -410,7 +410,7 @@ namespace NorreNo
                     chainageTxt.Text = Convert.ToString(Math.Round(Convert.ToDouble(this.photoCart.Rows[value]["Section"])));
                     sectionName.Text =  Convert.ToString(this.photoCart.Rows[value]["Name"]);
  
-                    ((ZedGraph.GraphObj)gridLine).Location.X = Convert.ToDouble(this.chainageTxt.Text);
+                    gridLine.Location.X = Convert.ToDouble(this.chainageTxt.Text);
                     this.profileGraph.AxisChange();
                     this.profileGraph.Invalidate();
                     this.profileGraph.Refresh();

@@ -337,7 +337,7 @@ namespace NorreNo
                             // a first frame shown as "1".
                             this.hScrollBar1.Maximum = cam1Frames.Length - 1;
                             this.frameTextBox.Text = cam1Frames.Length.ToString();
-                            currentFrameNo.Text = ('1').ToString();
+                            currentFrameNo.Text = "1";
                             NumComparer numcomp = new NumComparer();
                             // cam1Frames is sorted with NumComparer after being handed to Cam1Images,
                             // and only after sorting is cam1Frames[0] taken as the preview frame and

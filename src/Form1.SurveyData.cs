@@ -16,10 +16,9 @@ namespace NorreNo
     {
         private void RefreshGprCharts()
         {
-            foreach (String files in otherSurveyData)
+            foreach (string survey in otherSurveyData)
             {
-                string s = files;
-                if (s == "GPS")
+                if (survey == "GPS")
                 {
                     chartRowsBox.Enabled = true;
                     gprdt = createGPRTable(dir + "\\FO_Files\\" + surveyFileName + "\\grr.json");
