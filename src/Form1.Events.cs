@@ -17,12 +17,12 @@ namespace NorreNo
 {
     public partial class Form1
     {
-        void AddPointFeature(double newSectionObjectX, double newSectionObjectY)
+        void AddPointFeature(double x, double y)
         {
-            DotSpatial.Topology.Coordinate crd = new DotSpatial.Topology.Coordinate(newSectionObjectX, newSectionObjectY);
+            DotSpatial.Topology.Coordinate crd = new DotSpatial.Topology.Coordinate(x, y);
             DotSpatial.Topology.Point extpnt = new DotSpatial.Topology.Point(crd);
 
-            IFeature f = shapeFeatures.AddFeature(extpnt);
+            shapeFeatures.AddFeature(extpnt);
         }
         /// <summary>
         /// Searches groups recursively; on true, newLayer holds the matching layer, and on false it

@@ -506,21 +506,21 @@ namespace NorreNo
                 // The view is a square of plus or minus mapZoomLevel map units around the current
                 // position. A setting of 500 at (400000, 300000) gives X from 399500 to 400500 and
                 // Y from 299500 to 300500.
-                int tileLargerBase = NorreNo.Properties.Settings.Default.mapZoomLevel;
+                int mapZoomLevel = NorreNo.Properties.Settings.Default.mapZoomLevel;
 
                 if (mapTiles.Count > 0)
                 {
-                    this.mainMap.ViewExtents.MinX = currentX - tileLargerBase;
-                    this.mainMap.ViewExtents.MaxX = currentX + tileLargerBase;
-                    this.mainMap.ViewExtents.MinY = currentY - tileLargerBase;
-                    this.mainMap.ViewExtents.MaxY = currentY + tileLargerBase;
+                    this.mainMap.ViewExtents.MinX = currentX - mapZoomLevel;
+                    this.mainMap.ViewExtents.MaxX = currentX + mapZoomLevel;
+                    this.mainMap.ViewExtents.MinY = currentY - mapZoomLevel;
+                    this.mainMap.ViewExtents.MaxY = currentY + mapZoomLevel;
                 }
                 else
                 {
-                    this.mainMap.ViewExtents.MinX = currentX - tileLargerBase;
-                    this.mainMap.ViewExtents.MaxX = currentX + tileLargerBase;
-                    this.mainMap.ViewExtents.MinY = currentY - tileLargerBase;
-                    this.mainMap.ViewExtents.MaxY = currentY + tileLargerBase;
+                    this.mainMap.ViewExtents.MinX = currentX - mapZoomLevel;
+                    this.mainMap.ViewExtents.MaxX = currentX + mapZoomLevel;
+                    this.mainMap.ViewExtents.MinY = currentY - mapZoomLevel;
+                    this.mainMap.ViewExtents.MaxY = currentY + mapZoomLevel;
                 }
                 ((IRenderable)mainMap.MapFrame).Invalidate();
                 mainMap.Refresh();

@@ -37,7 +37,7 @@ namespace NorreNo
         /// <summary>
         /// after enter  easting and northing,displock the photo according to its eastern and northing
         /// </summary>   
-        private void button1_Click(object sender, System.EventArgs e)
+        private void btnFindCoords_Click(object sender, System.EventArgs e)
         {
             if(txtEasting.Text !="")
             {
@@ -190,7 +190,7 @@ namespace NorreNo
             btnFindCoords.TabIndex = 4;
             btnFindCoords.Text = "Go";
             btnFindCoords.UseVisualStyleBackColor = true;
-            btnFindCoords.Click += new System.EventHandler(button1_Click);
+            btnFindCoords.Click += new System.EventHandler(btnFindCoords_Click);
             // 
             // label3
             // 
