@@ -71,15 +71,15 @@ namespace NorreNo
             infoPanel.Controls.Add(mainMap);
             mainMap.BringToFront();
             profileGraph = new ZedGraph.ZedGraphControl { Dock = DockStyle.Fill };
-            tablePanel = new DockPanel { Text = "Profile", Dock = DockStyle.Bottom, Height = 260 };
-            tablePanel.Controls.Add(profileGraph);
+            profilePanel = new DockPanel { Text = "Profile", Dock = DockStyle.Bottom, Height = 260 };
+            profilePanel.Controls.Add(profileGraph);
             profileGraph.BringToFront();
             Panel frames = new Panel { Dock = DockStyle.Left, Width = 520 };
             frames.Controls.Add(videoPanel);
             frames.Controls.Add(cam2Panel);
             Panel mapAndProfile = new Panel { Dock = DockStyle.Fill };
             mapAndProfile.Controls.Add(infoPanel);
-            mapAndProfile.Controls.Add(tablePanel);
+            mapAndProfile.Controls.Add(profilePanel);
             // The load hides these two; they hold nothing here.
             mapPanel = new DockPanel { Visibility = DockVisibility.Hidden };
             dataPanel = new DockPanel { Visibility = DockVisibility.Hidden };
@@ -107,16 +107,16 @@ namespace NorreNo
             sectionName = new TextBox { ReadOnly = true };
             frameLabel = new System.Windows.Forms.Label { Text = "Frame" };
             currentFrameNo = new TextBox { ReadOnly = true };
-            camLabel = new System.Windows.Forms.Label { Text = "Frames" };
-            frameTextBox = new TextBox { ReadOnly = true };
+            frameCountLabel = new System.Windows.Forms.Label { Text = "Frames" };
+            frameCountBox = new TextBox { ReadOnly = true };
             statusLabel = new System.Windows.Forms.Label { Text = "Session folder" };
             pathTextBox = new TextBox();
             browseButton = new System.Windows.Forms.Button { Text = "Browse..." };
             browseButton.Click += BrowseFolder;
             FlowLayoutPanel position = new FlowLayoutPanel { Dock = DockStyle.Fill, FlowDirection = FlowDirection.TopDown, Padding = new Padding(6) };
-            position.Controls.AddRange(new Control[] { xLabel, eastingsTxt, yLabel, northingsTxt, elevationLabel, elevationTxt, chainageLabel, chainageTxt, sectionCaption, sectionName, frameLabel, currentFrameNo, camLabel, frameTextBox, statusLabel, pathTextBox, browseButton });
-            gridPanel = new DockPanel { Text = "Position", Dock = DockStyle.Right, Width = 200 };
-            gridPanel.Controls.Add(position);
+            position.Controls.AddRange(new Control[] { xLabel, eastingsTxt, yLabel, northingsTxt, elevationLabel, elevationTxt, chainageLabel, chainageTxt, sectionCaption, sectionName, frameLabel, currentFrameNo, frameCountLabel, frameCountBox, statusLabel, pathTextBox, browseButton });
+            positionPanel = new DockPanel { Text = "Position", Dock = DockStyle.Right, Width = 200 };
+            positionPanel.Controls.Add(position);
             position.BringToFront();
 
             // Playback: disabled until a session loads.
@@ -154,7 +154,7 @@ namespace NorreNo
             // Docked controls added later take the outer edges.
             Controls.Add(mapAndProfile);
             Controls.Add(frames);
-            Controls.Add(gridPanel);
+            Controls.Add(positionPanel);
             Controls.Add(graphPanel);
             Controls.Add(controlGroup);
             Controls.Add(statusBar);

@@ -336,7 +336,7 @@ namespace NorreNo
                             // so 250 images give scroll values 0 to 249, a frame count of 250 and
                             // a first frame shown as "1".
                             this.hScrollBar1.Maximum = cam1Frames.Length - 1;
-                            this.frameTextBox.Text = cam1Frames.Length.ToString();
+                            this.frameCountBox.Text = cam1Frames.Length.ToString();
                             currentFrameNo.Text = "1";
                             NumComparer numcomp = new NumComparer();
                             // cam1Frames is sorted with NumComparer after being handed to Cam1Images,

@@ -177,7 +177,7 @@ namespace NorreNo
         private System.Windows.Forms.Label chainageLabel;
         private System.Windows.Forms.Label elevationLabel;
         private System.Windows.Forms.Label northingLabel;
-        private System.Windows.Forms.TextBox frameTextBox;
+        private System.Windows.Forms.TextBox frameCountBox;
         private System.Windows.Forms.Label frameLabel;
         private System.Windows.Forms.Label sectionCaption;
         private System.Windows.Forms.NumericUpDown speedUpDown;
@@ -185,7 +185,7 @@ namespace NorreNo
         private DevExpress.XtraBars.Ribbon.BackstageViewTabItem backstageTab;
         private DevExpress.XtraBars.Ribbon.RibbonStatusBar statusBar;
         private System.Windows.Forms.Button browseButton;
-        private System.Windows.Forms.Label camLabel;
+        private System.Windows.Forms.Label frameCountLabel;
         private System.Windows.Forms.TextBox pathTextBox;
         public System.Windows.Forms.Label camStatus;
         private System.Windows.Forms.PrintDialog printDialog;
@@ -236,7 +236,7 @@ namespace NorreNo
         private DevExpress.Utils.WorkspaceManager workspaceManager;
         private DevExpress.XtraBars.Ribbon.RibbonStatusBar bottomStatusBar;
         private DevExpress.XtraBars.BarStaticItem positionItem;
-        private DevExpress.XtraBars.Docking.DockPanel tablePanel;
+        private DevExpress.XtraBars.Docking.DockPanel profilePanel;
         private DevExpress.XtraBars.Docking.ControlContainer tableContainer;
         private DevExpress.XtraEditors.SplitContainerControl tableSplit;
         public System.Windows.Forms.Label label5;
@@ -281,7 +281,7 @@ namespace NorreNo
         private DevExpress.XtraEditors.SimpleButton showFrameButton;
         private DevExpress.XtraBars.BarButtonItem aboutButton;
         private DevExpress.XtraBars.Docking.DockPanel infoPanel;
-        private DevExpress.XtraBars.Docking.DockPanel gridPanel;
+        private DevExpress.XtraBars.Docking.DockPanel positionPanel;
         private DevExpress.XtraBars.Docking.ControlContainer gridContainer;
         private ZedGraph.ZedGraphControl profileGraph;
         private System.Windows.Forms.ContextMenuStrip contextMenu;

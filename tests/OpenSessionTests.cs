@@ -37,7 +37,7 @@ namespace NorreNo.Tests
                 Open(form, TextSession(session, "Test run", "A B", "tile", "gps.txt", "S1"));
 
                 StringAssert.EndsWith(":   Test run", form.Text);
-                Assert.AreEqual("6", Ui.Field<TextBox>(form, "frameTextBox").Text);
+                Assert.AreEqual("6", Ui.Field<TextBox>(form, "frameCountBox").Text);
                 Assert.AreEqual("1", form.currentFrameNo.Text);
                 Assert.AreEqual(5, form.hScrollBar1.Maximum);
                 Assert.AreEqual(401, Ui.Field<PictureEdit>(form, "previewImage").Image.Width);
@@ -86,7 +86,7 @@ namespace NorreNo.Tests
                 StringAssert.EndsWith(":   Xml run", form.Text);
                 Assert.AreEqual(1, form.noCamsUsed);
                 Assert.AreEqual(DockVisibility.Hidden, Ui.Field<DockPanel>(form, "cam2Panel").Visibility);
-                Assert.AreEqual("4", Ui.Field<TextBox>(form, "frameTextBox").Text);
+                Assert.AreEqual("4", Ui.Field<TextBox>(form, "frameCountBox").Text);
                 Map map = Ui.Field<Map>(form, "mainMap");
                 Assert.AreEqual("roads_shp", map.Layers[0].DataSet.Name);
                 Assert.AreEqual(FeatureType.Line, ((IFeatureSet)map.Layers[0].DataSet).FeatureType);
@@ -130,7 +130,7 @@ namespace NorreNo.Tests
             {
                 Open(form, TextSession(session, "Plain run", "A", "tile"));
 
-                Assert.AreEqual("3", Ui.Field<TextBox>(form, "frameTextBox").Text);
+                Assert.AreEqual("3", Ui.Field<TextBox>(form, "frameCountBox").Text);
                 Assert.AreEqual(0, Ui.Field<Map>(form, "mainMap").Layers.Count);
                 Assert.AreEqual(DockVisibility.AutoHide, Ui.Field<DockPanel>(form, "graphPanel").Visibility);
                 Assert.IsFalse(Ui.Field<MaskedTextBox>(form, "chartRowsBox").Enabled);
