@@ -97,7 +97,7 @@ namespace NorreNo.Tests
         }
 
         [Test]
-        public void GripFileSkipsTheHeaderAndRebasesCountersOnTheCameraIndex()
+        public void GripFileSkipsTheHeaderAndRebasesCountersOnTheGprHeaderRow()
         {
             string path = Encrypted(new[] { "Counter\tDepth", GripRow(999, ""), GripRow(1000, ""), GripRow(1050, "") });
             using (Form1 form = Ui.Start())
